@@ -43,7 +43,7 @@ namespace Cef3Process
                 // The MessageLoopWork function only needs to be called to perform one pass of the CEF message loop
                 Application.Idle += (sender, e) => CefRuntime.DoMessageLoopWork();
             }
-            Application.Run(new Form1());
+            Application.Run(new BrowserForm());
 
             CefRuntime.Shutdown();
 

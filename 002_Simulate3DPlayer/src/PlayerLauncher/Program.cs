@@ -132,7 +132,7 @@ using Newtonsoft.Json;
                 }
                 // XOR with a byte of the key code keeps each result in the range 0 to 255, so the
                 // cast back to byte never truncates.
-                strBytes[k] = (byte)(strBytes[k] ^ codeBytes[i]);
+                strBytes[k] = (byte)(strBytes[k] ^ codeBytes[i++]);
             }
             // The plain key code goes first so that a reader of the key can recover what the bytes
             // were combined with. For example, "456" followed by one separated number per byte of

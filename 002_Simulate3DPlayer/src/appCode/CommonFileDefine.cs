@@ -14,6 +14,11 @@ namespace Simulate3DPlayer.appCode
         /// unity文件
         /// </summary>
         public static readonly string UnityWebPlayer = System.Configuration.ConfigurationManager.AppSettings["UnityWebPlayer"];
+
+        /// <summary>
+        /// The web player's installer
+        /// </summary>
+        public static readonly string UnityWebPlayerSetup = System.Configuration.ConfigurationManager.AppSettings["UnityWebPlayerSetup"];
     }
     public class EmulateService
     {
