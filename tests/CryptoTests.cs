@@ -57,6 +57,9 @@ namespace Tests
             var rsa = new ASymmHandler();
             rsa.GenerateKey();
             Assert.Equal(Plain, Decrypt(rsa, Encrypt(rsa, Plain)));
+            // Longer than one RSA block.
+            byte[] longer = Enumerable.Repeat(Plain, 10).SelectMany(bytes => bytes).ToArray();
+            Assert.Equal(longer, Decrypt(rsa, Encrypt(rsa, longer)));
         }
 
         [Fact]
@@ -86,15 +89,23 @@ namespace Tests
         }
 
         [Fact]
-        public void SymmHandler2EncryptsIntoAStreamAndDecryptsBack()
+        public void SymmHandler2EncryptsIntoAStreamAndDecryptsItsPartBack()
         {
-            var handler = new SymmHandler2 { AlgorithmType = SymmetricAlgorithmType.TripleDES, SignInfo = new SignInfo3() };
-            handler.GenerateKey();
-            var cipher = new MemoryStream();
-            handler.Encrypt(new MemoryStream(Plain), cipher);
-            var plain = new MemoryStream();
-            handler.Decrypt(new MemoryStream(cipher.ToArray()), plain);
-            Assert.Equal(Plain, plain.ToArray());
+            foreach (SymmetricAlgorithmType type in Enum.GetValues(typeof(SymmetricAlgorithmType)))
+            {
+                var handler = new SymmHandler2 { AlgorithmType = type, SignInfo = new SignInfo3() };
+                handler.GenerateKey();
+                var cipher = new MemoryStream();
+                cipher.Write(Plain, 0, 5);
+                handler.Encrypt(new MemoryStream(Plain), cipher);
+                handler.SignInfo.Position = 5;
+                handler.SignInfo.Length = (int)cipher.Length - 5;
+                cipher.Seek(0, SeekOrigin.End);
+                cipher.Write(Plain, 0, 7);
+                var plain = new MemoryStream();
+                handler.Decrypt(new MemoryStream(cipher.ToArray()), plain);
+                Assert.Equal(Plain, plain.ToArray());
+            }
         }
 
         [Fact]
@@ -119,6 +130,8 @@ namespace Tests
             target.Deserialize(source.Serialize());
 
             Assert.Equal("test-mydomain", target.UserPlatformID);
+            // As the .NET Framework wrote it.
+            Assert.Equal("kWE488hpMuOKaSruiw==", target.Key);
             Assert.Equal(1, target.Position);
             Assert.Equal(2, target.Length);
             Assert.Same(criteria, target.Criteria);

@@ -112,6 +112,19 @@ namespace Tests
         }
 
         [Fact]
+        public void SetBrowserTypeMakesTheKernelOfTheNewType()
+        {
+            using (var other = new BrowserManager())
+            {
+                other.SetBrowserType(BrowserType.webkit);
+                Assert.IsType<WebkitBrowser>(other.GetBrowser(BrowserMode.embed));
+                CefCookieManager.GetGlobal().SetSupportedSchemes(null);
+                other.SetCookie();
+                Assert.Equal(new[] { "http", "https", "file" }, CefCookieManager.GetGlobal().SupportedSchemes);
+            }
+        }
+
+        [Fact]
         public void PageNavigatedBeforeTheBrowserExistsLoadsWhenItDoes()
         {
             Open();
@@ -198,14 +211,14 @@ namespace Tests
 
             browser.InvokeScript("a'b");
             browser.InvokeResultScript("r");
-            browser.PostErrorMessage("bad", "tag", "m1");
+            browser.PostErrorMessage("bad\r\nline", "tag", "m1");
             browser.PostWebPageMessage("note");
 
             Assert.Equal(new[]
             {
                 " ucbook.onFunctionMessage ('a\\'b');",
                 " ucbook.onFunctionMessage ('r');",
-                " ucbook.onErrorMessage ('bad','tag','m1');",
+                " ucbook.onErrorMessage ('bad\\r\\nline','tag','m1');",
                 "ucbook.onWebPageMessage('note');"
             }, Scripts.Skip(scripts));
         }

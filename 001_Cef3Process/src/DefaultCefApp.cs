@@ -268,6 +268,10 @@ ucbook.onWebPageMessage = function(msg) {}
                     CefV8Value retVal;
 
                     browser.GetMainFrame().V8Context.TryEval(msg, out retVal, out exception);
+                    if (exception != null)
+                    {
+                        DefaultCefApp.WriteLog("RenderProcessHandlerImpl: OnProcessMessageReceived: eval function message failed:" + exception.ToString());
+                    }
 
                     return true;
                 }

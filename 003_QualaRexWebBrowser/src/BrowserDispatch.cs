@@ -20,7 +20,8 @@ namespace QualaRex.WebBrowser
 
         private void AddBrowser(string modeName)
         {
-            _browsersDict.Add(modeName, _factory.CreateBrowser(modeName));
+            if (!_browsersDict.ContainsKey(modeName))
+                _browsersDict.Add(modeName, _factory.CreateBrowser(modeName));
         }
 
         private string GetBrowserModeName(BrowserMode mode)

@@ -61,8 +61,11 @@ namespace QualaRex.WebBrowser
 
         public void SetBrowserType(BrowserType type)
         {
-            if (_factory != null)
+            if (_factory != null && _factory.BrowserType != type)
+            {
                 _factory.BrowserType = type;
+                SetBrowserKernel();
+            }
             BrowserInit();
         }
 

@@ -237,6 +237,11 @@ var ucbook;
             var ret = new StringBuilder();
             foreach (var ch in str)
             {
+                if (ch == '\n' || ch == '\r')
+                {
+                    ret.Append(ch == '\n' ? "\\n" : "\\r");
+                    continue;
+                }
                 if ("\\\"\'".IndexOf(ch) >= 0)
                     ret.Append('\\');
                 ret.Append(ch);

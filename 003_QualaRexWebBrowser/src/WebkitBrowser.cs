@@ -23,7 +23,7 @@ namespace QualaRex.WebBrowser
                 _browser.BrowserSettings = new CefBrowserSettings
                 {
                     UniversalAccessFromFileUrls = CefState.Enabled,
-                    WebSecurity = CefState.Disabled,
+                    WebSecurity = CefState.Enabled,
                     DefaultFontSize = 15
                 };
 
@@ -38,6 +38,7 @@ namespace QualaRex.WebBrowser
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for the Unity web player, an ActiveX host that can't run here, and for its interop
-// namespaces (AxUnityWebPlayerAXLib, PlayerInterop). It plays nothing: once shown with a src it
-// calls out once, as content does when it starts, and it paints src and each message it was
-// sent and writes each to the console.
+// namespaces (AxUnityWebPlayerAXLib, PlayerInterop). It plays nothing: once shown with a src,
+// and not between BeginInit and EndInit, it calls out once, as content does when it starts, and
+// it paints src and each message it was sent and writes each to the console.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -31,6 +31,7 @@ namespace PlayerInterop
     {
         private readonly List<string> lines = new List<string>();
         private bool started;
+        private bool initializing;
 
         public string src { get; set; }
 
@@ -47,10 +48,12 @@ namespace PlayerInterop
 
         public void BeginInit()
         {
+            initializing = true;
         }
 
         public void EndInit()
         {
+            initializing = false;
         }
 
         public void EnableContextMenu(bool enable)
@@ -72,7 +75,7 @@ namespace PlayerInterop
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            if (!started && src != null)
+            if (!started && !initializing && src != null)
             {
                 started = true;
                 Show("src " + src);

@@ -22,7 +22,7 @@ namespace Simulate3DPlayer.Crypto
             MemoryTributary mem = new MemoryTributary();
             bufStream.CopyTo(mem);
 
-            byte[] cryptoBytes = crypto.Encrypt(mem.ToArray(), false);
+            byte[] cryptoBytes = RSABlocks(mem.ToArray(), crypto.KeySize / 8 - 11, block => crypto.Encrypt(block, false));
 
             mem.Close();
             bufStream.Close();
@@ -45,7 +45,7 @@ namespace Simulate3DPlayer.Crypto
             bufStream.CopyTo(mem);
 
             // 执行解密
-            byte[] cryptoBytes = crypto.Decrypt(mem.ToArray(), false);
+            byte[] cryptoBytes = RSABlocks(mem.ToArray(), crypto.KeySize / 8, block => crypto.Decrypt(block, false));
 
             mem.Close();
             bufStream.Close();
@@ -54,6 +54,21 @@ namespace Simulate3DPlayer.Crypto
             crypto.Clear();
 
             return new MemoryTributary(cryptoBytes);
+        }
+
+        // RSA takes one block at a time, so the data goes through in blocks of blockSize bytes.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static byte[] RSABlocks(byte[] data, int blockSize, Func<byte[], byte[]> transform)
+        {
+            MemoryTributary output = new MemoryTributary();
+            int offset = 0;
+            do
+            {
+                CopyTo(transform(data.Skip(offset).Take(blockSize).ToArray()), output);
+                offset += blockSize;
+            } while (offset < data.Length);
+
+            return output.ToArray();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -154,8 +169,10 @@ namespace Simulate3DPlayer.Crypto
             symAlgorithm.Mode = cipherMode;
             symAlgorithm.Padding = paddingMode;
 
-            inputStream.Seek(0, SeekOrigin.Begin);
-            using (System.Security.Cryptography.CryptoStream encMemStream = new System.Security.Cryptography.CryptoStream(inputStream, symAlgorithm.CreateDecryptor(), System.Security.Cryptography.CryptoStreamMode.Read))
+            // Only the encrypted part, cryptoLength bytes from cryptoPostion, is decrypted.
+            inputStream.Seek(cryptoPostion, SeekOrigin.Begin);
+            byte[] cryptoBytes = new BinaryReader(inputStream).ReadBytes(cryptoLength);
+            using (System.Security.Cryptography.CryptoStream encMemStream = new System.Security.Cryptography.CryptoStream(new MemoryTributary(cryptoBytes), symAlgorithm.CreateDecryptor(), System.Security.Cryptography.CryptoStreamMode.Read))
             {
                 CopyTo(encMemStream, outputStream);
 
@@ -184,7 +201,7 @@ namespace Simulate3DPlayer.Crypto
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] XorByte(byte[] inputBytes, string key)
         {
-            byte[] keyByte = BitConverter.GetBytes(key.GetHashCode());
+            byte[] keyByte = BitConverter.GetBytes(StableHashCode(key));
 
             byte[] output = new byte[inputBytes.Length];
             int postion = 0;
@@ -200,7 +217,7 @@ namespace Simulate3DPlayer.Crypto
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Stream XorStream(Stream inputStream, string key)
         {
-            byte[] keyByte = BitConverter.GetBytes(key.GetHashCode());
+            byte[] keyByte = BitConverter.GetBytes(StableHashCode(key));
 
             MemoryTributary memoryStream = new MemoryTributary();
             long postion = 0;
@@ -213,6 +230,28 @@ namespace Simulate3DPlayer.Crypto
             memoryStream.Seek(0, SeekOrigin.Begin);
 
             return memoryStream;
+        }
+
+        // The .NET Framework's 32-bit string hash, written out so that the XOR key is the same on
+        // every runtime and bitness.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static int StableHashCode(string key)
+        {
+            int hash1 = (5381 << 16) + 5381;
+            int hash2 = hash1;
+            for (int i = 0; i < key.Length; i += 4)
+            {
+                hash1 = ((hash1 << 5) + hash1 + (hash1 >> 27)) ^ CharPair(key, i);
+                if (i + 2 < key.Length)
+                    hash2 = ((hash2 << 5) + hash2 + (hash2 >> 27)) ^ CharPair(key, i + 2);
+            }
+            return hash1 + (hash2 * 1566083941);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static int CharPair(string key, int index)
+        {
+            return key[index] | ((index + 1 < key.Length ? key[index + 1] : 0) << 16);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -68,11 +68,11 @@ namespace Simulate3DPlayer.Crypto
             CryptographyHelper.SymmetricDecrypt2(inputStream, outputStream, AlgorithmType, Key, IV, SignInfo_Pos, SignInfo_Len, CipherMode.CBC, PaddingMode.PKCS7);
         }
 
-        //使用3des加密
+        //使用AlgorithmType加密
         public void Encrypt(Stream inputStream, Stream outputStream)
         {
            
-            CryptographyHelper.SymmetricEncrypt2(inputStream, outputStream, SymmetricAlgorithmType.TripleDES, Key, IV, CipherMode.CBC, PaddingMode.PKCS7);
+            CryptographyHelper.SymmetricEncrypt2(inputStream, outputStream, AlgorithmType, Key, IV, CipherMode.CBC, PaddingMode.PKCS7);
         }
     }
 }

@@ -97,6 +97,7 @@ using Newtonsoft.Json;
             else
             {
                 Object value = localKey.GetValue(Resources2.StringDecoder.Decode(222));
+                localKey.Close();
                 // This writes to standard output, which is only visible when a console is attached
                 // to the process.
                 Console.WriteLine(string.Format(Resources2.StringDecoder.Decode(254), value));

@@ -88,6 +88,7 @@ namespace Simulate3DPlayer.controls
             axUnityWebPlayer.Dock = DockStyle.Fill;
             axUnityWebPlayer.OnExternalCall += new AxUnityWebPlayerAXLib._DUnityWebPlayerAXEvents_OnExternalCallEventHandler(axPlayer_OnExternalCall);
             this.Controls.Add(axUnityWebPlayer);
+            axUnityWebPlayer.EndInit();
 
             #endregion
 
