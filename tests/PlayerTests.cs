@@ -14,7 +14,7 @@ namespace Tests
 {
     public class PlayerTests
     {
-        private const string Player = "PlayerControl ";
+        private const string Player = "AxUnityWebPlayer ";
 
         /// <summary>
         /// Shows the window on an experiment file until the player got the scene, and returns

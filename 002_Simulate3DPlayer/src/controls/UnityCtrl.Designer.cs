@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using AxUnityWebPlayerAXLib;
 using System.IO;
 using UCBook.Simulate;
-using PlayerInterop;
 
 
 
@@ -13,7 +12,7 @@ namespace Simulate3DPlayer.controls
 {
     public class UnityCtrl : UserControl
     {
-        private PlayerControl axUnityWebPlayer;
+        private AxUnityWebPlayer axUnityWebPlayer;
         private string _scene = "";
         private string _sceFile = "";
         private string _bakFile = "";
@@ -71,7 +70,7 @@ namespace Simulate3DPlayer.controls
             _bakFile = file;
             #region 加载Unity3迪级组件
 
-            axUnityWebPlayer = new PlayerControl();
+            axUnityWebPlayer = new AxUnityWebPlayer();
             axUnityWebPlayer.BeginInit();
             this.Controls.Add(axUnityWebPlayer);
             axUnityWebPlayer.EndInit();
@@ -81,7 +80,7 @@ namespace Simulate3DPlayer.controls
             axUnityWebPlayer.IsAccessible = false;
             axUnityWebPlayer.Dispose();
 
-            axUnityWebPlayer = new PlayerControl();
+            axUnityWebPlayer = new AxUnityWebPlayer();
             axUnityWebPlayer.BeginInit();
             axUnityWebPlayer.OcxState = axState;
             axUnityWebPlayer.EnableContextMenu(false);

@@ -1,7 +1,7 @@
 // Stand-in for the Unity web player, an ActiveX host that can't run here, and for its interop
-// namespaces (AxUnityWebPlayerAXLib, PlayerInterop). It plays nothing: once shown with a src,
-// and not between BeginInit and EndInit, it calls out once, as content does when it starts, and
-// it paints src and each message it was sent and writes each to the console.
+// namespace (AxUnityWebPlayerAXLib). It plays nothing: once shown with a src, and not between
+// BeginInit and EndInit, it calls out once, as content does when it starts, and it paints src
+// and each message it was sent and writes each to the console.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -21,13 +21,8 @@ namespace AxUnityWebPlayerAXLib
             this.value = value;
         }
     }
-}
 
-namespace PlayerInterop
-{
-    using AxUnityWebPlayerAXLib;
-
-    public class PlayerControl : Control, ISupportInitialize
+    public class AxUnityWebPlayer : Control, ISupportInitialize
     {
         private readonly List<string> lines = new List<string>();
         private bool started;
@@ -68,7 +63,7 @@ namespace PlayerInterop
         private void Show(string line)
         {
             lines.Add(line);
-            Console.WriteLine("PlayerControl " + line);
+            Console.WriteLine("AxUnityWebPlayer " + line);
             Invalidate();
         }
 
