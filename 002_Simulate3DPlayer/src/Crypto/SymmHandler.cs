@@ -60,12 +60,12 @@ namespace Simulate3DPlayer.Crypto
             {
                 return null;
             }
-            Stream inputStream2 = base.Decrypt(inputStream);
-            if (inputStream2 == null)
+            Stream innerStream = base.Decrypt(inputStream);
+            if (innerStream == null)
             {
                 return null;
             }
-            return CryptographyHelper.SymmetricDecrypt(inputStream2, AlgorithmType, Key, IV, CipherMode.CBC, PaddingMode.PKCS7);
+            return CryptographyHelper.SymmetricDecrypt(innerStream, AlgorithmType, Key, IV, CipherMode.CBC, PaddingMode.PKCS7);
         }
         #endregion
         #region 加密
