@@ -117,8 +117,7 @@ namespace QualaRex.WebBrowser
 
             if (!string.IsNullOrEmpty(entity.callback)&&obj!=null)
             {
-                var id = entity.id;
-                InvokeScript(JsonHelper.SerializeMsg(id, null, entity.callback, new object[] { obj }));
+                InvokeScript(JsonHelper.SerializeMsg(entity.id, null, entity.callback, new object[] { obj }));
             }
         }
         #endregion

@@ -144,7 +144,7 @@ using Newtonsoft.Json;
             {
                 // Each byte is written as its decimal value, from 0 to 255, so the key's length
                 // varies with the byte values as well as with the source length.
-                secret += Resources2.StringDecoder.Decode(298) + (int)strBytes[j];
+                secret += Resources2.StringDecoder.Decode(298) + strBytes[j];
             }
             return secret;
         }

@@ -33,12 +33,9 @@ namespace Simulate3DPlayer.controls
 
         public void LoadFile(string file, string scn)
         {
-            UnityUntil1 unitByte = new UnityUntil1();
-
             #region 加载激活unity代码
 
-            string strByte = unitByte.ActivateCode();
-            this.axUnityWebPlayer.SendMessage("WebPlayerTemplate", "SendInfo", strByte);
+            this.axUnityWebPlayer.SendMessage("WebPlayerTemplate", "SendInfo", new UnityUntil1().ActivateCode());
 
             #endregion
 
@@ -113,11 +110,9 @@ namespace Simulate3DPlayer.controls
 
         public void Activeted()
         {
-            UnityUntil1 unitByte = new UnityUntil1();
             #region 加载激活unity代码
 
-            string strByte = unitByte.ActivateCode();
-            this.axUnityWebPlayer.SendMessage("WebPlayerTemplate", "SendInfo", strByte);
+            this.axUnityWebPlayer.SendMessage("WebPlayerTemplate", "SendInfo", new UnityUntil1().ActivateCode());
 
             #endregion 
         }
