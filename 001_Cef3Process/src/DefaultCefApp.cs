@@ -308,9 +308,9 @@ ucbook.onWebPageMessage = function(msg) {}
         {
             RenderProcessHandlerImpl processHandler;
 
-            public ExtensionHandler(RenderProcessHandlerImpl demoRenderProcessHandler)
+            public ExtensionHandler(RenderProcessHandlerImpl renderProcessHandler)
             {
-                this.processHandler = demoRenderProcessHandler;
+                this.processHandler = renderProcessHandler;
             }
 
             protected override bool Execute(string name, CefV8Value obj, CefV8Value[] arguments, out CefV8Value returnValue, out string exception)
