@@ -64,7 +64,9 @@ namespace Simulate3DPlayer.Crypto
             int offset = 0;
             do
             {
-                CopyTo(transform(data.Skip(offset).Take(blockSize).ToArray()), output);
+                byte[] block = new byte[Math.Min(blockSize, data.Length - offset)];
+                Array.Copy(data, offset, block, 0, block.Length);
+                CopyTo(transform(block), output);
                 offset += blockSize;
             } while (offset < data.Length);
 
